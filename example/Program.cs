@@ -51,7 +51,7 @@ public static class Player
     {
         Hangman hangman = Load(Array.IndexOf(args, "--debug") >= 0);
         string line = string.Empty;
-        while (!Application.quitCalled && line != null)
+        while (line != null)
         {
             if (line.Length == 1)
             {
@@ -67,6 +67,10 @@ public static class Player
             for (int i = 0; i < 30; i++)
             {
                 Engine.RunFrame();
+            }
+            if (Application.quitCalled)
+            {
+                break;
             }
             if (Shown("Menu"))
             {
@@ -94,7 +98,7 @@ public static class Player
                 Console.WriteLine(Text("Title") + "\n[restart] [menu]");
             }
             Console.WriteLine();
-            line = Application.quitCalled ? null : Console.ReadLine();
+            line = Console.ReadLine();
         }
     }
 }
