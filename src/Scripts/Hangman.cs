@@ -104,20 +104,20 @@ public class Hangman : MonoBehaviour
 
     private void SetupLettersForWord(string word)
     {
-        string[] letters = word.Split(' ');
+        string[] words = word.Split(' ');
         int index = 0;
         int maxChars = 13; // Maximum characters that can fit in one line
 
-        while (index < letters.Length)
+        while (index < words.Length)
         {
-            if (letters[index].Length <= maxChars)
+            if (words[index].Length <= maxChars)
             {
-                for (int j = 0; j < letters[index].Length; j++)
+                for (int j = 0; j < words[index].Length; j++)
                 {
                     GameObject createdLetter = Instantiate(letterOBJ, Vector3.zero, Quaternion.identity, lettersForWord.transform);
-                    createdLetter.name = "Letter " + letters[index][j].ToString().ToUpper();
+                    createdLetter.name = "Letter " + words[index][j].ToString().ToUpper();
                 }
-                maxChars -= letters[index].Length;
+                maxChars -= words[index].Length;
                 index++;
 
                 if (maxChars > 0)
